@@ -1,0 +1,53 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DM65DeskTop
+{
+    public class DCIItem : BaseMeasurePanelData
+    {
+        string rangeStr_10A ="Fixed 10A";
+        string rangeStr_3A;
+        string unit_3A;
+        public DCIItem(MenuListData data, string itemName)
+            : base(data, itemName)
+        {
+
+        }
+
+        protected override void InitShowPanelData()
+        {
+            showPanelData.TitleName = "DC Current";
+            showPanelData.BaseUnit = "ADC";
+            showPanelData.StandUnit = "A";
+            showPanelData.UnitStr = "uADC";
+            showPanelData.MeasureStr = "000.000";
+        }
+
+        protected override void AddAction()
+        {
+            actionDic.Add("Terminals", Action_Terminals);//matCmd
+        }
+
+        void Action_Terminals(string value)//matCmd
+        {
+            // Going to 10A saves the current range text and unit so that "3A" can restore them.
+            // "3A" therefore needs an earlier "10A"; before that, the saved fields are null.
+            if (value == "10A")
+            {
+                rangeStr_3A = showPanelData.RangeValue;
+                unit_3A = showPanelData.UnitStr;
+                this.showPanelData.RangeValue = rangeStr_10A;
+                showPanelData.UnitStr = "ADC";
+            }
+            else if (value == "3A")
+            {
+                this.showPanelData.RangeValue = rangeStr_3A;
+                showPanelData.UnitStr = unit_3A;
+            }
+            // The second word of the range text is broadcast, e.g. "Fixed 10A" gives "10A".
+            string rangeStr = showPanelData.RangeValue.Split(new char[] { ' ' })[1];
+            RangeChanged(rangeStr);
+        }       
+    }
+}

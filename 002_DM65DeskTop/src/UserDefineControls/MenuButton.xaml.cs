@@ -1,0 +1,47 @@
+using System.Windows;
+using System.Windows.Controls;
+using DM65DeskTop.UserDefineClass;
+
+namespace DM65DeskTop.UserDefineControls
+{
+    /// <summary>
+    /// MenuButton.xaml 的交互逻辑
+    /// </summary>
+    public partial class MenuButton : UserControl
+    {
+        public MenuButtonData buttonData { get; private set; }
+
+        public MenuButton()
+        {
+            InitializeComponent();
+        }
+
+        public void Clear()
+        {
+            DataContext = null;
+        }
+
+        /// <summary>
+        /// data must not be null. The key binds to menuBindData, not to data itself.
+        /// </summary>
+        public void BindMenuData(MenuButtonData data)
+        {
+            buttonData = data;
+            DataContext = data.menuBindData;
+            if (buttonData.numberControlData != null)
+            {
+                buttonData.numberControlData.ShowToControl();
+            }
+        }
+
+        public void OnMenuClick()
+        {
+            // Clear leaves buttonData set, so a cleared key still acts on its last data while
+            // IsVisable holds.
+            if (buttonData != null && buttonData.IsVisable)
+            { 
+                buttonData.Click();
+            }
+        }
+    }
+}
