@@ -1,4 +1,3 @@
-using Keysight.KtMDO.Driver.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +6,6 @@ using System.Windows;
 using System.Xml;
 using System.ComponentModel;
 using System.Windows.Controls;
-using DM65DeskTop.Device;
 
 namespace DM65DeskTop
 {

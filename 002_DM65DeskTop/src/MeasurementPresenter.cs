@@ -1,7 +1,5 @@
 using System.Windows;
 using DM65DeskTop;
-using DM65DeskTop.DriverClass;
-using DM65DeskTop.UserDefineClass;
 using DM65DeskTop.UserDefineControls;
 
 namespace DM65DeskTop

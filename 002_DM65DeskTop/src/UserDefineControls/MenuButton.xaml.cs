@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using DM65DeskTop.UserDefineClass;
 
 namespace DM65DeskTop.UserDefineControls
 {

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
-using DM65DeskTop.UserDefineClass;
 
 namespace DM65DeskTop.UserDefineControls
 {
