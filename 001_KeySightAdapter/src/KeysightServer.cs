@@ -191,7 +191,7 @@ namespace KeySightAdapter
         /// <returns></returns>
         public bool ReadSystemError_HasError()
         {
-            visaserver.WriteBytes(Encoding.UTF8.GetBytes("SYST:ERR?"));
+            visaserver.WriteBytes(Encoding.UTF8.GetBytes("SYST:ERR?\n"));
             Thread.Sleep(10);
             BaseReturnData baseReturnData = visaserver.ReadBytes();
             Thread.Sleep(10);
