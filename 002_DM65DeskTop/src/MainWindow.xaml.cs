@@ -362,12 +362,12 @@ namespace DM65DeskTop
 
         private void But_display_Click(object sender, RoutedEventArgs e)
         {
-
+            BindMenuListData(menuDataItemDic["Display"]);
         }
 
         private void But_acquire_Click(object sender, RoutedEventArgs e)
         {
-
+            BindMenuListData(menuDataItemDic["Acquire"]);
         }
 
         private void But_shift_Click(object sender, RoutedEventArgs e)
