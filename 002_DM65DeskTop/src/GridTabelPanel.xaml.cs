@@ -19,6 +19,11 @@ namespace DM65DeskTop
         List<float> dataList = new List<float>();
         StatisticsData contentData = new StatisticsData();
         float maxValue, minValue, avgValue, spanValue, stdDevd;
+        /// <summary>
+        /// Running sum of squared deviations from the running mean, for the sample standard
+        /// deviation.
+        /// </summary>
+        double sumSquaredDeviation;
         long samples;
         /// <summary>
         /// Caps both the reading list and the list box entries.
@@ -62,7 +67,10 @@ namespace DM65DeskTop
                 minValue = minValue < valueNum ? minValue : valueNum;
                 // Running mean: after a first reading of 2, a reading of 4 gives 2 + (4 - 2) / 2 =
                 // 3.
+                float oldAvgValue = avgValue;
                 avgValue = avgValue + (valueNum - avgValue) / (samples + 1);
+                sumSquaredDeviation += (double)(valueNum - oldAvgValue) * (valueNum - avgValue);
+                stdDevd = (float)Math.Sqrt(sumSquaredDeviation / samples);
                 spanValue = maxValue - minValue;
             }
             else
@@ -72,6 +80,7 @@ namespace DM65DeskTop
                 avgValue = valueNum;
                 spanValue = 0;
                 stdDevd = 0;
+                sumSquaredDeviation = 0;
             }
             samples++;
             contentData.Min = ToolServer.ToHumanizedValue(minValue, standUnit);
@@ -103,6 +112,7 @@ namespace DM65DeskTop
             dataList.Clear();
             samples = 0;
             contentData = new StatisticsData();
+            this.DataContext = contentData;
         }
 
         private void Button_Click_1(object sender, RoutedEventArgs e)

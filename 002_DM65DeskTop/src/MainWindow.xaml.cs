@@ -58,7 +58,7 @@ namespace DM65DeskTop
             CommonCore.mainWindow = this;
         }
         /// <summary>
-        /// 显示另外两块窗口
+        /// 显示另外三块窗口
         /// </summary>
         private void ShowOtherWindow()
         {
@@ -81,8 +81,16 @@ namespace DM65DeskTop
                 Top = top + mainWindow.Height
             };
             CommonCore.chartPanel = chartWindow;
+            // The trend window goes right of the chart and under the table, clear of all three.
+            ChartPanel trendPanel = new ChartPanel()
+            {
+                Owner = this,
+                Left = left + mainWindow.Width,
+                Top = top + mainWindow.Height
+            };
             chartWindow.Show();
             gridTabelPanel.Show();
+            trendPanel.Show();
         }
         /// <summary>
         /// 显示默认的DCV数据

@@ -78,6 +78,7 @@ namespace DM65DeskTop
             dataList.Clear();
             lineChartDataList.Clear();
             barChartTitleList.Clear();
+            barChartDataHelp = new BarChartDataHelp();
             myChart.Clear();
             standUnit = "";
 
@@ -130,16 +131,19 @@ namespace DM65DeskTop
             // ToCustomValue expects a standard-unit input. Example: 0.0123 V with level m gives
             // 12.3.
             var levelNewValue = standardValue.ToCustomValue(newUnit);
+            // The kept points are in the old level, so they are moved to the new one before the new
+            // point is added.
             if (unitLevel != newUnit)
             {
+                var oldUnitLevel = unitLevel;
                 unitLevel = newUnit;
 
                 for (int i = 0; i < lineChartDataList.Count; i++)
                 {
-                    lineChartDataList[i].Value = ((float)lineChartDataList[i].Value).ToCustomValue(newUnit);
+                    lineChartDataList[i].Value = ((float)lineChartDataList[i].Value).ToAssignLevelValue(oldUnitLevel, newUnit);
                 }
             }
-            else if (lineChartDataList.Count >= maxDataNum)
+            if (lineChartDataList.Count >= maxDataNum)
             {
                 for (int i = lineChartDataList.Count - 1, j = 0; j < i; j++)
                 {
@@ -264,9 +268,34 @@ namespace DM65DeskTop
             myChart.AxisX.Datas = chartDataModelList;
             myChart.RefreshXData();
         }
+        /// <summary>
+        /// Splits the typed range into columnNum equal bars and shows the share of the kept
+        /// readings, in the present unit level, that falls in each; a reading on a shared edge
+        /// counts in the lower bar, as in the automatic chart.
+        /// </summary>
         void ManualDrawColumnChart(float newValue)
         {
+            var barList = new List<BarChartData>();
+            var barWidth = (rangeMaxValue - rangeMinValue) / columnNum;
+            for (int i = 0; i < columnNum; i++)
+            {
+                barList.Add(new BarChartData()
+                {
+                    minRange = rangeMinValue + barWidth * i,
+                    maxRange = rangeMinValue + barWidth * (i + 1)
+                });
+            }
+            foreach (var levelValue in dataList.Select(o => o.ToCustomValue(unitLevel)))
+            {
+                var bar = barList.FirstOrDefault(o => o.ContainsThisValue(levelValue));
+                if (bar != null)
+                {
+                    bar.count++;
+                }
+            }
 
+            myChart.AxisX.Datas = barList.Select(o => o.ToDataModel(dataList.Count)).ToList();
+            myChart.RefreshXData();
         }
         #endregion
 

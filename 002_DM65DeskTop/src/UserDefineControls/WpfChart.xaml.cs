@@ -223,6 +223,7 @@ namespace DM65DeskTop.UserDefineControls
                 }
             }
 
+            BottomCanvas.Height = AxisX.Height;
             BottomCanvas.Children.Clear();
             foreach (var textBlock in bottomNameList)
             {
