@@ -66,7 +66,7 @@ namespace DM65DeskTop
             var top = mainWindow.Top;
             var left = mainWindow.Left;
             // The table sits right of this window and the chart below it. Left 100 with Width 900
-            // puts the table at Left 1000. Owner makes both close with this window.
+            // puts the table at Left 1000. Owner makes them close with this window.
             var gridTabelPanel = new GridTabelPanel()
             {
                 Owner = this,
