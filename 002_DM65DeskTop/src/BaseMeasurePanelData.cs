@@ -86,11 +86,13 @@ namespace DM65DeskTop
         /// </summary>
         public void BindToPanel()
         {
-            // The order is: switch the device mode, bind the panel, reload each button and sync it
-            // from the device, then force Auto range. Temp, Diode and Cont skip Auto because it
-            // would overwrite the fixed range text set in InitShowPanelData.
+            // The order is: switch the device mode, set the display back to its defaults and bind
+            // it, reload each button and sync it to the device, then force Auto range. Temp, Diode
+            // and Cont skip Auto because it would overwrite the fixed range text set in
+            // InitShowPanelData.
             if (!string.IsNullOrEmpty(menuListData.ChangeMeasureItemCmd))
                 DMDriver.ControlDevice(menuListData.ChangeMeasureItemCmd);//是有变化的
+            InitShowPanelData();
             BindPanelData();
             BindMenuListData();
             //切换测量数据类型之后的量程处理：保险起见，一定要在时间测量。。。。

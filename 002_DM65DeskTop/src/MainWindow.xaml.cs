@@ -188,6 +188,7 @@ namespace DM65DeskTop
             baseMeasurePanelDataDic.Add("Cont", new ContItem(menuDataItemDic["Cont"], "Cont"));
             baseMeasurePanelDataDic.Add("Diode", new DiodeItem(menuDataItemDic["Diode"], "Diode"));
             baseMeasurePanelDataDic.Add("Temp", new TempItem(menuDataItemDic["Temp"], "Temp"));
+            CommonCore.basePanelItemDic = baseMeasurePanelDataDic;
         }
         /// <summary>
         /// 设置ShowPanel目标数据
@@ -408,6 +409,7 @@ namespace DM65DeskTop
             if (numberData != null)
             {
                 numberData.ClickUp();
+                Unility_math.WriteDeviceNullValue(numberData);
             }
         }
 
@@ -417,6 +419,7 @@ namespace DM65DeskTop
             if (numberData != null)
             {
                 numberData.ClickDown();
+                Unility_math.WriteDeviceNullValue(numberData);
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows;
 
 
@@ -100,11 +101,26 @@ namespace DM65DeskTop
                 return;
             }
             string valueStr = returnData.StringValue;
-            // float.Parse throws on a non-numeric reply, whereas the ToFloat call below falls back
-            // instead. This line fixes how strictly the reply is read.
+            // float.Parse, like the double.Parse below, throws on a non-numeric reply. The value is
+            // read as a double, so +1.229000000E-02 shows as 0.01229.
             nullMenuButtonData.setDefaultValue = float.Parse(valueStr).ToString();
-            nullMenuButtonData.numberControlData.currentValue = valueStr.ToFloat();
-            nullMenuButtonData.numberControlData.UpdataToControl();
+            nullMenuButtonData.numberControlData.SetDeviceValue(double.Parse(valueStr, NumberStyles.Float, CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>
+        /// Sends the null value edited with the arrow keys, when numberData is the current panel's
+        /// null entry: "VOLT:DC:NULL:VALue?" becomes "VOLT:DC:NULL:VALue 2.4".
+        /// </summary>
+        public static void WriteDeviceNullValue(ShowNumberControlData numberData)
+        {
+            BaseMeasurePanelData curMeasurePanelData = MainWindow.curreneMeasurePanelData;
+            MenuListData mathMenuListData = curMeasurePanelData.mathMenuListData;
+            if (mathMenuListData == null || mathMenuListData.menuButtonDataList[0].numberControlData != numberData)
+            {
+                return;
+            }
+            string cmdStr = mathCmdDic[curMeasurePanelData.ItemName]["nullValueCmd"].Replace("?", " ");
+            DMDriver.ControlDevice(cmdStr + numberData.ToStringValue());
         }
 
 
@@ -118,11 +134,15 @@ namespace DM65DeskTop
             {
                 return;
             }
-            // Only the exact reply "1" counts as on. Any other text is treated as off.
+            // Only the exact reply "1" counts as on. Any other text is treated as off. The click
+            // toggles the key, so it is made only when the key is on Off.
             if (returnData.StringValue == "1")
             {
                 nullMenuButtonData.numberControlData.IsShow = true;
-                MainWindow.showPanel.menuButton1.OnMenuClick();
+                if (nullMenuButtonData.ActiveValue.ToLower() == "off")
+                    MainWindow.showPanel.menuButton1.OnMenuClick();
+                else
+                    nullMenuButtonData.numberControlData.ShowToControl();
             }
             else
             {
@@ -141,6 +161,14 @@ namespace DM65DeskTop
             // *RST is the IEEE 488.2 reset command. It is sent even when no main window exists to
             // redraw.
             DMDriver.ControlDevice("*RST");//设备复位
+            // *RST turns null off in every function and sets the display and trigger source back
+            // to their defaults, so the panels and keys follow.
+            foreach (var panelData in CommonCore.basePanelItemDic.Values)
+            {
+                panelData.showPanelData.Clear();
+            }
+            menuListDic["Display"].menuButtonDataList.ForEach(o => o.ReLoad());
+            menuListDic["Acquire"].menuButtonDataList.ForEach(o => o.ReLoad());
             ShowDefaultPanel();
         }
 

@@ -1,5 +1,6 @@
 using DM65DeskTop.UserDefineControls;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -102,15 +103,29 @@ namespace DM65DeskTop
             UpdataToControl();
         }
 
-        string ToStringValue()
+        /// <summary>
+        /// The value with DotCount_h decimals and a '.' point, so a whole number keeps its shown
+        /// decimals ("2.0") and float error never reaches the text.
+        /// </summary>
+        public string ToStringValue()
         {
-            var result = currentValue.ToString();
+            var result = currentValue.ToString("F" + DotCount_h, CultureInfo.InvariantCulture);
             var valueDivide = result.Split(new char[] { '.' });
             DotCount_f = valueDivide[0].Length;
-            // When the text has no '.', DotCount_h keeps its previous value.
-            if (valueDivide.Count() > 1)
-                DotCount_h = valueDivide[1].Length;
             return result;
+        }
+
+        /// <summary>
+        /// Takes a value read from the device. The decimals of its shortest text (up to 15) become
+        /// the digits shown and stepped, and the cursor goes back to the units digit.
+        /// </summary>
+        public void SetDeviceValue(double value)
+        {
+            currentValue = value;
+            var valueDivide = value.ToString("0.###############", CultureInfo.InvariantCulture).Split(new char[] { '.' });
+            DotCount_h = valueDivide.Count() > 1 ? valueDivide[1].Length : 0;
+            CurrentCursorIndex = 0;
+            UpdataToControl();
         }
 
         /// <summary>

@@ -124,6 +124,12 @@ namespace MeterStandIn
                     if (nullOn)
                         nullValue = Reading();
                 }
+                else if (header.EndsWith(":NULL:VAL") || header.EndsWith(":NULL:VALUE"))
+                {
+                    double value;
+                    if (double.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                        nullValue = value;
+                }
                 return null;
             }
         }

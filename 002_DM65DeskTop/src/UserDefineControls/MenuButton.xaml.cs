@@ -17,6 +17,7 @@ namespace DM65DeskTop.UserDefineControls
 
         public void Clear()
         {
+            buttonData = null;
             DataContext = null;
         }
 
@@ -35,8 +36,6 @@ namespace DM65DeskTop.UserDefineControls
 
         public void OnMenuClick()
         {
-            // Clear leaves buttonData set, so a cleared key still acts on its last data while
-            // IsVisable holds.
             if (buttonData != null && buttonData.IsVisable)
             { 
                 buttonData.Click();
