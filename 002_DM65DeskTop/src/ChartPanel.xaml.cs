@@ -26,7 +26,7 @@ namespace DM65DeskTop
         int maxDataNum = 500;
         float manual_maxRange;//手动的最大值
         UnitLevel manual_unitLevel;//手动的单位
-        string objectName = "DCV";//当前面板名称
+        string objectName = MainWindow.curreneMeasurePanelData.ItemName;//当前面板名称
         /// <summary>
         /// Only panels in this list take a manual range from the range text; range changes on any
         /// other panel are ignored.
@@ -318,11 +318,17 @@ namespace DM65DeskTop
             // share one scale.
             ToolServer.ToHumanizedValue(maxValue, out maxValue, out autoUnitLevel);
             minValue = NumTool.ToCustomValue(minValue, autoUnitLevel);
-            // Values under 1 in that level get a fixed -1..1 axis.
+            // Values under 1 in that level get a fixed -1..1 axis, and equal readings 1 above and
+            // below them.
             if (Math.Abs(maxValue) < 1)
             {
                 maxValue = 1;
                 minValue = -1;
+            }
+            else if (dataList.Max() == dataList.Min())
+            {
+                maxValue += 1;
+                minValue -= 1;
             }
             float maxRateY = (float)(((maxValue) - minValue) / 10);
             float absRangeY = maxValue - minValue;

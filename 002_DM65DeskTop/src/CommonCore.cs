@@ -73,5 +73,6 @@ namespace DM65DeskTop
         public static MainWindow mainWindow = null;
         public static GridTabelPanel gridTabelPanel = null;
         public static System.Windows.Window chartPanel = null;
+        public static ChartPanel trendPanel = null;
     }
 }

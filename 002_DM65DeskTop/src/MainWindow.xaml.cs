@@ -88,6 +88,7 @@ namespace DM65DeskTop
                 Left = left + mainWindow.Width,
                 Top = top + mainWindow.Height
             };
+            CommonCore.trendPanel = trendPanel;
             chartWindow.Show();
             gridTabelPanel.Show();
             trendPanel.Show();
@@ -443,7 +444,8 @@ namespace DM65DeskTop
 
         private void Window_LocationChanged(object sender, EventArgs e)
         {
-            // Keeps the table and chart docked at the same offsets used when they were opened.
+            // Keeps the table, chart and trend windows docked at the same offsets used when they
+            // were opened.
             if (CommonCore.gridTabelPanel != null)
             {
                 CommonCore.gridTabelPanel.Left = this.Left + this.Width;
@@ -453,6 +455,11 @@ namespace DM65DeskTop
             {
                 CommonCore.chartPanel.Left = this.Left;
                 CommonCore.chartPanel.Top = this.Top + this.Height;
+            }
+            if (CommonCore.trendPanel != null)
+            {
+                CommonCore.trendPanel.Left = this.Left + this.Width;
+                CommonCore.trendPanel.Top = this.Top + this.Height;
             }
         }
 

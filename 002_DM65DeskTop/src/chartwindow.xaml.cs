@@ -19,12 +19,16 @@ namespace DM65DeskTop
         /// </summary>
         List<float> dataList = new List<float>();
         int maxDataNum = 100;
-        string objectName = "DCV";
+        string objectName = MainWindow.curreneMeasurePanelData.ItemName;
         MeasureMode measureMode;
 
         UserDefineControls.ChartType chartType;
         string standUnit;
         UnitLevel unitLevel;
+        /// <summary>
+        /// The column bins' own level, so the line points and the bins never share one.
+        /// </summary>
+        UnitLevel columnUnitLevel;
 
 
         float rangeMaxValue;
@@ -62,9 +66,13 @@ namespace DM65DeskTop
         /// </summary>
         void ShowTitle()
         {
-            // Example: objectName "DCV" with unitLevel m and standUnit "V" gives "DCV (mV)".
-            var title = string.Format("{0} ({1}{2})", objectName, unitLevel, standUnit);
-            titleLabel.Text = title;
+            // The level of the chart on screen, left out at std: objectName "DCV" with level m and
+            // standUnit "V" gives "DCV (mV)", and with std "DCV (V)". The typed max and min share
+            // the unit.
+            var level = chartType == UserDefineControls.ChartType.LineChart ? unitLevel : columnUnitLevel;
+            var unit = string.Format("{0}{1}", level == UnitLevel.std ? "" : level.ToString(), standUnit);
+            titleLabel.Text = string.Format("{0} ({1})", objectName, unit);
+            manualUnitControl.Content = unit;
         }
 
         /// <summary>
@@ -73,19 +81,22 @@ namespace DM65DeskTop
         /// <param name="objectName"></param>
         private void CommonCore_MeasurePanelChanged(string objectName)
         {
-            // A new function measures a different quantity, so the kept readings, line points and
-            // column titles are dropped. The prefix goes back to std and the range to Auto.
+            // A new function measures a different quantity, so the kept readings, line points, titles
+            // and their range are dropped. The prefixes go back to std and the range to Auto.
             dataList.Clear();
             lineChartDataList.Clear();
             barChartTitleList.Clear();
             barChartDataHelp = new BarChartDataHelp();
+            columnUnitLevel = UnitLevel.std;
             myChart.Clear();
+            rangeMaxValue = 0;
+            rangeMinValue = 0;
             standUnit = "";
 
 
             this.objectName = objectName;
             unitLevel = UnitLevel.std;
-            measureMode = MeasureMode.Auto;
+            measureType_Auto.IsChecked = true;
             ShowTitle();
         }
 
@@ -114,6 +125,7 @@ namespace DM65DeskTop
             {
                 DrawColumnChart(standardValue);
             }
+            ShowTitle();
         }
 
         /// <summary>
@@ -162,15 +174,21 @@ namespace DM65DeskTop
 
             var newRangeMaxValue = rangeMaxValue;
             var newRangeMinValue = rangeMinValue;
-            // In Auto the y range follows the displayed points, or 0 to 1 when there are none. In
-            // Manual the typed values stay.
+            // In Auto the y range follows the displayed points, or 0 to 1 when there are none, and
+            // equal points get 1 above and below them. In Manual the typed values stay.
             if (measureMode == MeasureMode.Auto)
             {
                 newRangeMaxValue = lineChartDataList.Any() ? (float)lineChartDataList.Max(o => o.Value) : 1;
                 newRangeMinValue = lineChartDataList.Any() ? (float)lineChartDataList.Min(o => o.Value) : 0;
+                if (newRangeMaxValue == newRangeMinValue)
+                {
+                    newRangeMaxValue += 1;
+                    newRangeMinValue -= 1;
+                }
             }
             // Exact float comparison. Titles are rebuilt only when an end of the range actually
-            // moves.
+            // moves. An Auto range is never 0 to 0, so the first reading after a function change,
+            // which forgets the range, always builds them.
             if (newRangeMaxValue != rangeMaxValue || newRangeMinValue != rangeMinValue)
             {
                 rangeMaxValue = newRangeMaxValue;
@@ -227,7 +245,7 @@ namespace DM65DeskTop
 
         void DrawColumnChart(float standardValue)
         {
-            var oldUnitLevel = unitLevel;
+            var oldUnitLevel = columnUnitLevel;
             float newValue;
             // The out parameter overwrites oldUnitLevel, which ends up holding this reading's own
             // prefix. newValue holds the reading in that prefix.
@@ -241,14 +259,14 @@ namespace DM65DeskTop
             // This is an enum order comparison. Only when the reading's prefix ranks above the
             // current one are the stored bins converted and the level raised. Otherwise the
             // reading is scaled to the current level, so all bins share one unit.
-            if (unitLevel < oldUnitLevel)
+            if (columnUnitLevel < oldUnitLevel)
             {
-                barChartDataHelp.ToNewUnitLevel(unitLevel, oldUnitLevel);
-                unitLevel = oldUnitLevel;
+                barChartDataHelp.ToNewUnitLevel(columnUnitLevel, oldUnitLevel);
+                columnUnitLevel = oldUnitLevel;
             }
             else
             {
-                newValue = standardValue.ToCustomValue(unitLevel);
+                newValue = standardValue.ToCustomValue(columnUnitLevel);
             }
 
             if (measureMode == MeasureMode.Auto)
@@ -270,7 +288,7 @@ namespace DM65DeskTop
         }
         /// <summary>
         /// Splits the typed range into columnNum equal bars and shows the share of the kept
-        /// readings, in the present unit level, that falls in each; a reading on a shared edge
+        /// readings, in the column level, that falls in each; a reading on a shared edge
         /// counts in the lower bar, as in the automatic chart.
         /// </summary>
         void ManualDrawColumnChart(float newValue)
@@ -285,7 +303,7 @@ namespace DM65DeskTop
                     maxRange = rangeMinValue + barWidth * (i + 1)
                 });
             }
-            foreach (var levelValue in dataList.Select(o => o.ToCustomValue(unitLevel)))
+            foreach (var levelValue in dataList.Select(o => o.ToCustomValue(columnUnitLevel)))
             {
                 var bar = barList.FirstOrDefault(o => o.ContainsThisValue(levelValue));
                 if (bar != null)
@@ -369,8 +387,10 @@ namespace DM65DeskTop
 
             chartType = UserDefineControls.ChartType.LineChart;
             myChart.chartType = UserDefineControls.ChartType.LineChart;
-            // Switching chart type always returns the range to Auto.
-            this.MeasureType_Auto_Checked(null, null);
+            // Switching chart type always returns the range to Auto, through the Auto button so
+            // that the buttons follow; the line's titles replace the column chart's at once.
+            measureType_Auto.IsChecked = true;
+            DrawYTitle();
         }
 
         /// <summary>
@@ -385,9 +405,8 @@ namespace DM65DeskTop
 
             chartType = UserDefineControls.ChartType.ColumnChart;
             myChart.chartType = UserDefineControls.ChartType.ColumnChart;
-            this.MeasureType_Auto_Checked(null, null);
-            // The column chart needs its fixed percent titles right away. The line chart's titles
-            // are drawn on the next reading that moves the range.
+            measureType_Auto.IsChecked = true;
+            // The column chart needs its fixed percent titles right away.
             DrawYTitle();
         }
 
@@ -396,6 +415,12 @@ namespace DM65DeskTop
         /// </summary>
         private void ColumnCountCOntrol_KeyDown(object sender, KeyEventArgs e)
         {
+            // Only Return commits a count, as in the max and min boxes: KeyDown comes before the
+            // key reaches the text.
+            if (e.Key != Key.Return)
+            {
+                return;
+            }
             var str = this.columnCountCOntrol.Text.Trim();
             if (str.IsNullorEmpty())
             {

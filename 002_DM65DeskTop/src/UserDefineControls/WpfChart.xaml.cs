@@ -89,6 +89,7 @@ namespace DM65DeskTop.UserDefineControls
 
         WriteableBitmap wBitmap;
         List<StackPanel> oldBarList = new List<StackPanel>();
+        List<Path> oldGridLineList = new List<Path>();
         public WpfChart()
         {
             InitializeComponent();
@@ -133,9 +134,14 @@ namespace DM65DeskTop.UserDefineControls
             }
         }
 
-        private void UserControl_SizeChanged(object sender, SizeChangedEventArgs e)
+        /// <summary>
+        /// The plot is MainCanvas, which shrinks when the axis labels take their room, so the
+        /// bitmap, the Y labels and the grid lines follow its size rather than the control's.
+        /// </summary>
+        private void MainCanvas_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             OnSizeChange();
+            SetYTitlesContent();
         }
 
         private void OnSizeChange()
@@ -342,6 +348,12 @@ namespace DM65DeskTop.UserDefineControls
         private void SetYTitlesContent()
         {
             LeftCanvas.Children.Clear();
+            // The previous grid lines go first, as DrawBar does with its bars.
+            foreach (var gridLine in oldGridLineList)
+            {
+                MainCanvas.Children.Remove(gridLine);
+            }
+            oldGridLineList.Clear();
             var axisYModel = this.AxisY;
             if (axisYModel.Titles.Count > 0)
             {
@@ -388,6 +400,7 @@ namespace DM65DeskTop.UserDefineControls
                         }
                     };
                     MainCanvas.Children.Add(dataPath);
+                    oldGridLineList.Add(dataPath);
                     index++;
                 }
 
