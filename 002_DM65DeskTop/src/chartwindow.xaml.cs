@@ -336,8 +336,8 @@ namespace DM65DeskTop
         /// </summary>
         private void MeasureType_Auto_Checked(object sender, RoutedEventArgs e)
         {
-            // The early return makes the calls from the chart-type handlers do nothing when the
-            // mode is already Auto.
+            // Reached through the button, which the chart-type handlers and a function change
+            // check; nothing is redone when the mode is already Auto.
             if (measureMode == MeasureMode.Auto)
             {
                 return;
