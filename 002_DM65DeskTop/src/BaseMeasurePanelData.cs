@@ -252,8 +252,8 @@ namespace DM65DeskTop
         {
             // Cont and Diode have no null state. The '?' in nullStateCmd becomes a space and 0 or
             // 1 is appended, e.g. "X?" becomes "X 1". The flags are set on the current panel, not
-            // necessarily on this one. When switching on, the device null value is read before the
-            // enable command is sent.
+            // necessarily on this one. When switching on, the device null value is read after the
+            // enable command is sent, since the meter takes the present reading as its null value.
             if (ItemName == "Cont" || ItemName == "Diode")
                 return;
             string cmdStr = BaseUtilityData.mathCmdDic[ItemName]["nullStateCmd"].Replace("?", " ");
@@ -268,9 +268,10 @@ namespace DM65DeskTop
                 MainWindow.curreneMeasurePanelData.showPanelData.State_null = Visibility.Visible;
                 MainWindow.showPanel.showNumberControl.Visibility = Visibility.Visible;
                 cmdStr += "1";
-                Unility_math.ReadDeviceNullValue();
             }
             DMDriver.ControlDevice(cmdStr);//不涉及到动态的变化
+            if (cmdStr.EndsWith("1"))
+                Unility_math.ReadDeviceNullValue();
         }
 
         #region 作废

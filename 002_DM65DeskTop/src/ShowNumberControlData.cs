@@ -117,13 +117,15 @@ namespace DM65DeskTop
 
         /// <summary>
         /// Takes a value read from the device. The decimals of its shortest text (up to 15) become
-        /// the digits shown and stepped, and the cursor goes back to the units digit.
+        /// the digits shown and stepped; a whole value keeps the previous decimals. The cursor goes
+        /// back to the units digit.
         /// </summary>
         public void SetDeviceValue(double value)
         {
             currentValue = value;
             var valueDivide = value.ToString("0.###############", CultureInfo.InvariantCulture).Split(new char[] { '.' });
-            DotCount_h = valueDivide.Count() > 1 ? valueDivide[1].Length : 0;
+            if (valueDivide.Count() > 1)
+                DotCount_h = valueDivide[1].Length;
             CurrentCursorIndex = 0;
             UpdataToControl();
         }

@@ -256,10 +256,15 @@ namespace DM65DeskTop
             {
                 DrawYTitle();
             }
-            // This is an enum order comparison. Only when the reading's prefix ranks above the
-            // current one are the stored bins converted and the level raised. Otherwise the
-            // reading is scaled to the current level, so all bins share one unit.
-            if (columnUnitLevel < oldUnitLevel)
+            // The first reading into empty bins sets the level. After that this is an enum order
+            // comparison: only when the reading's prefix ranks above the current one are the
+            // stored bins converted and the level raised. Otherwise the reading is scaled to the
+            // current level, so all bins share one unit.
+            if (measureMode == MeasureMode.Auto && barChartDataHelp.BarChartDataList.Count == 0)
+            {
+                columnUnitLevel = oldUnitLevel;
+            }
+            else if (columnUnitLevel < oldUnitLevel)
             {
                 barChartDataHelp.ToNewUnitLevel(columnUnitLevel, oldUnitLevel);
                 columnUnitLevel = oldUnitLevel;

@@ -165,9 +165,9 @@ namespace DM65DeskTop.UserDefineControls
         private void DrawLine()
         {
             int size = AxisX.Datas.Count;
-            // Fewer than two points would divide by zero below; the previous image and labels
-            // stay.
-            if (size < 2)
+            // Fewer than two points, no titles or titles all of one value would divide by zero
+            // below; the previous image and labels stay.
+            if (size < 2 || AxisY.Titles.Count == 0 || AxisY.Titles.Max(o => o.Value) == AxisY.Titles.Min(o => o.Value))
             {
                 return;
             }
@@ -190,8 +190,7 @@ namespace DM65DeskTop.UserDefineControls
             // First point at x = 0, last at mainWidth: width 400 and 5 points give 100 per point.
             float xEach = (float)mainWidth / (size - 1);
 
-            // The Y scale comes from the title values, not the data. Titles must be non-empty and
-            // max must differ from min.
+            // The Y scale comes from the title values, not the data.
             double max = AxisY.Titles.Max(o => o.Value);
             double min = AxisY.Titles.Min(o => o.Value);
             double yEach = mainHeight / (max - min);
