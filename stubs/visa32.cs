@@ -31,6 +31,7 @@ namespace KeySightAdapter.VisaWrapper
         public const int VI_ATTR_RSRC_CLASS = 3;
         public const short VI_READ_BUF = 1;
         public const short VI_WRITE_BUF = 2;
+        public const int VI_FIND_BUFLEN = 256;
 
         const int DefaultTimeout = 2000;
         const int ConnectTimeout = 2000;
@@ -229,7 +230,8 @@ namespace KeySightAdapter.VisaWrapper
         /// <summary>
         /// Matches the configured names against a VISA expression ('?' is any one character, '*'
         /// repeats what stands before it), gives the count and the first name, and keeps the rest
-        /// for viFindNext.
+        /// for viFindNext. desc stands for the caller's fixed buffer: as with a marshaled buffer,
+        /// no more of a name than its capacity reaches the caller.
         /// </summary>
         public static int viFindRsrc(int sesn, string expr, out int vi, out int retCount, StringBuilder desc)
         {
@@ -247,7 +249,7 @@ namespace KeySightAdapter.VisaWrapper
             retCount = found.Count;
             if (retCount == 0)
                 return VI_ERROR_RSRC_NFOUND;
-            desc.Clear().Append(found.Dequeue());
+            Give(found.Dequeue(), desc);
             lock (handleLock)
             {
                 vi = ++lastHandle;
@@ -264,7 +266,7 @@ namespace KeySightAdapter.VisaWrapper
                     return VI_ERROR_INV_OBJECT;
                 if (found.Count == 0)
                     return VI_ERROR_RSRC_NFOUND;
-                desc.Clear().Append(found.Dequeue());
+                Give(found.Dequeue(), desc);
             }
             return VI_SUCCESS;
         }
@@ -292,6 +294,11 @@ namespace KeySightAdapter.VisaWrapper
                 return VI_ERROR_NSUP_ATTR;
             attrValue.Clear().Append("SOCKET");
             return VI_SUCCESS;
+        }
+
+        static void Give(string name, StringBuilder desc)
+        {
+            desc.Clear().Append(name, 0, Math.Min(name.Length, desc.Capacity));
         }
 
         static Session Find(int vi)

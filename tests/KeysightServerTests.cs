@@ -12,14 +12,16 @@ namespace DM65DeskTop.Tests
         public void FindDevice_ListsEachConfiguredInstrumentOnce()
         {
             Environment.SetEnvironmentVariable("VISA_RESOURCES",
-                "TCPIP0::127.0.0.1::5025::SOCKET;GPIB0::22::INSTR;GPIB0::22::INSTR;ASRL1::BACKPLANE;TCPIP0::127.0.0.1::5026::SOCKET");
+                "TCPIP0::127.0.0.1::5025::SOCKET;GPIB0::22::INSTR;GPIB0::22::INSTR;ASRL1::BACKPLANE;TCPIP0::127.0.0.1::5026::SOCKET;" + LongName);
             var server = new KeysightServer();
 
             BaseReturnData found = server.FindDevice();
 
             Assert.False(found.HasError);
-            Assert.Equal(new[] { "GPIB0::22::INSTR", "TCPIP0::127.0.0.1::5025::SOCKET", "TCPIP0::127.0.0.1::5026::SOCKET" }, found.StringList);
+            Assert.Equal(new[] { "GPIB0::22::INSTR", "TCPIP0::127.0.0.1::5025::SOCKET", "TCPIP0::127.0.0.1::5026::SOCKET", LongName }, found.StringList);
         }
+
+        const string LongName = "TCPIP0::bench-meter-with-a-rather-long-host-name.lab.local::5025::SOCKET";
 
         [Fact]
         public void OpenDevice_ConnectsAndQueriesTheIdentity()
@@ -156,6 +158,9 @@ namespace DM65DeskTop.Tests
             KeysightServer server = Bench.Open(meter.Port);
 
             Assert.True(server.CheckConnectState);
+            Assert.False(server.ReadSystemError_HasError());
+            Assert.False(server.SendCmd("VOLT:DC:NULL:VAL abc").HasError);
+            Assert.True(server.ReadSystemError_HasError());
             Assert.False(server.ReadSystemError_HasError());
 
             meter.Stop();

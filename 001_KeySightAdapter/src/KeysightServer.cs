@@ -96,6 +96,7 @@ namespace KeySightAdapter
            
             if (openstate.HasError)
             {
+                DeviceConnectState = false;
                 return openstate;
             }
             DeviceConnectState = true;
@@ -188,14 +189,15 @@ namespace KeySightAdapter
         /// <summary>
         /// 是否存在遗留的错误
         /// </summary>
-        /// <returns></returns>
+        /// <returns>true when the read fails or the meter's error code is not 0</returns>
         public bool ReadSystemError_HasError()
         {
             visaserver.WriteBytes(Encoding.UTF8.GetBytes("SYST:ERR?\n"));
             Thread.Sleep(10);
             BaseReturnData baseReturnData = visaserver.ReadBytes();
             Thread.Sleep(10);
-            return baseReturnData.HasError;
+            int errorCode;
+            return baseReturnData.HasError || !int.TryParse(Encoding.UTF8.GetString(baseReturnData.ByteArray).Split(',')[0], out errorCode) || errorCode != 0;
         }
 
         /// <summary>
@@ -308,18 +310,19 @@ namespace KeySightAdapter
             {
                 lock (mReadOrWriteLock)
                 {
-                    // cmd is written unchanged, with no newline handling as in SendCmd.
+                    // cmd is written unchanged, with no newline handling as in SendCmd. The read
+                    // stays in the lock, so no other write or read lands between the two.
                     error = visaserver.WriteBytes(Encoding.UTF8.GetBytes(cmd));
                     Thread.Sleep(10);
-                }
 
-                if (error.HasError)
-                {
-                    return error;
-                }
+                    if (error.HasError)
+                    {
+                        return error;
+                    }
 
-                error = visaserver.ReadBytes();
-                Thread.Sleep(10);
+                    error = visaserver.ReadBytes();
+                    Thread.Sleep(10);
+                }
                 return error;
             }
             catch (Exception exe)

@@ -35,10 +35,12 @@ namespace KeySightAdapter
             if (this.m_nSession != 0)
             {
                 visa32.viClose(this.m_nSession);
+                this.m_nSession = 0;
             }
             if(this.m_nResourceManager!=0)
             {
                 visa32.viClose(this.m_nResourceManager);
+                this.m_nResourceManager = 0;
             }
            
         }
@@ -162,6 +164,8 @@ namespace KeySightAdapter
                 baseReturnData.Log = "连接设备失败";
                 visa32.viClose(this.m_nResourceManager);
                 visa32.viClose(this.m_nSession);
+                this.m_nResourceManager = 0;
+                this.m_nSession = 0;
             }
             return baseReturnData;
         }
@@ -184,7 +188,7 @@ namespace KeySightAdapter
                     int resourceManager;
                     int rescource;
 
-                    System.Text.StringBuilder resourceName = new System.Text.StringBuilder();
+                    System.Text.StringBuilder resourceName = new System.Text.StringBuilder(visa32.VI_FIND_BUFLEN);
 
                     //根据规则查询设备名调用一次后返回数量和第一个符合条件的设备
                     visa32.viFindRsrc(this.m_nResourceManager, item, out resourceManager, out rescource, resourceName);
@@ -202,11 +206,12 @@ namespace KeySightAdapter
                         //循环依次获取后面所有符合条件的设备，是否完了
                         for (int i = 1; i < rescource; i++)
                         {
-                            // Names after the first are read into a builder with capacity 50.
-                            StringBuilder stringBuilder = new StringBuilder(50);
+                            // Names after the first are read into a builder of the same capacity.
+                            StringBuilder stringBuilder = new StringBuilder(visa32.VI_FIND_BUFLEN);
                             visa32.viFindNext(resourceManager, stringBuilder);
                             stringHashSet.Add(stringBuilder.ToString());
                         }
+                        visa32.viClose(resourceManager);
                     }
                 }
 

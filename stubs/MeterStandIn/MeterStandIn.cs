@@ -1,7 +1,8 @@
 // A plain stand-in for a DM65-family bench multimeter (a device, not rebuilt). It serves
 // newline-terminated SCPI on a TCP port of 127.0.0.1: *IDN?, READ? (the input value plus a small
 // ripple, less the null value while null is on), the NULL:STAT/NULL:VAL queries and commands,
-// SYST:ERR? and *RST; any other query answers 0 and any other command is accepted.
+// SYST:ERR? (a NULL:VAL that is not a number queues -104) and *RST; any other query answers 0
+// and any other command is accepted.
 // Start: dotnet run --project stubs/MeterStandIn -- <port> <input value> [identity]
 using System;
 using System.Collections.Generic;
@@ -23,6 +24,7 @@ namespace MeterStandIn
         bool nullOn;
         double nullValue;
         long readCount;
+        readonly Queue<string> errors = new Queue<string>();
         TcpListener listener;
         readonly List<TcpClient> clients = new List<TcpClient>();
         readonly object stateLock = new object();
@@ -106,7 +108,7 @@ namespace MeterStandIn
                 if (header == "READ?")
                     return Format(Reading() - (nullOn ? nullValue : 0));
                 if (header == "SYST:ERR?")
-                    return "+0,\"No error\"";
+                    return errors.Count > 0 ? errors.Dequeue() : "+0,\"No error\"";
                 if (header.EndsWith(":NULL:STAT?") || header.EndsWith(":NULL:STATE?"))
                     return nullOn ? "1" : "0";
                 if (header.EndsWith(":NULL:VAL?") || header.EndsWith(":NULL:VALUE?"))
@@ -129,6 +131,8 @@ namespace MeterStandIn
                     double value;
                     if (double.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
                         nullValue = value;
+                    else
+                        errors.Enqueue("-104,\"Data type error\"");
                 }
                 return null;
             }
