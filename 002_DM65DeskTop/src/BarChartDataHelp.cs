@@ -197,7 +197,9 @@ namespace DM65DeskTop
             {
                 var barData = new BarChartData();
                 barData.minRange = singleWidth * i + minValue;
-                barData.maxRange = barData.minRange + singleWidth;
+                // The upper edge is worked out as the next bin's lower edge is, and the last bin
+                // ends on maxValue, so float error leaves no reading in range outside every bin.
+                barData.maxRange = i == barCount - 1 ? maxValue : singleWidth * (i + 1) + minValue;
                 list.Add(barData);
             }
             return list;

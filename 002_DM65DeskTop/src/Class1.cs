@@ -506,8 +506,8 @@ namespace DM65DeskTop
         public void Click()
         {
             
-            // Placeholder buttons, buttons with no data and hidden buttons ignore clicks.
-            if (this.DataStr == "" || this.LayOut == "L0000" || !this.IsVisable)
+            // Placeholder buttons, buttons with no data or no layout and hidden buttons ignore clicks.
+            if (this.DataStr == "" || this.LayOut == "" || this.LayOut == "L0000" || !this.IsVisable)
                 return;
 
 

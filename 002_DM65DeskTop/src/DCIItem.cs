@@ -31,16 +31,20 @@ namespace DM65DeskTop
 
         void Action_Terminals(string value)//matCmd
         {
-            // Going to 10A saves the current range text and unit so that "3A" can restore them.
-            // "3A" therefore needs an earlier "10A"; before that, the saved fields are null.
+            // Going to 10A saves the current range text and unit so that "3A" can restore them; a
+            // repeated "10A" keeps what was saved. "3A" restores them only from 10A, so before any
+            // "10A" it leaves the range as it is.
             if (value == "10A")
             {
-                rangeStr_3A = showPanelData.RangeValue;
-                unit_3A = showPanelData.UnitStr;
+                if (showPanelData.RangeValue != rangeStr_10A)
+                {
+                    rangeStr_3A = showPanelData.RangeValue;
+                    unit_3A = showPanelData.UnitStr;
+                }
                 this.showPanelData.RangeValue = rangeStr_10A;
                 showPanelData.UnitStr = "ADC";
             }
-            else if (value == "3A")
+            else if (value == "3A" && showPanelData.RangeValue == rangeStr_10A)
             {
                 this.showPanelData.RangeValue = rangeStr_3A;
                 showPanelData.UnitStr = unit_3A;

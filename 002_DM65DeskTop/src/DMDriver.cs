@@ -167,6 +167,7 @@ namespace DM65DeskTop
                     adapter = tempadapter;
                     return;
                 }
+                tempadapter.Close();
 
             }
         }

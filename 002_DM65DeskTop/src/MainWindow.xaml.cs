@@ -62,6 +62,12 @@ namespace DM65DeskTop
         /// </summary>
         private void ShowOtherWindow()
         {
+            // A second Shift+Temp closes the windows the first one opened, so one set stays docked.
+            foreach (Window oldWindow in new Window[] { CommonCore.gridTabelPanel, CommonCore.chartPanel, CommonCore.trendPanel })
+            {
+                if (oldWindow != null && oldWindow.IsVisible)
+                    oldWindow.Close();
+            }
             var mainWindow = this;
             var top = mainWindow.Top;
             var left = mainWindow.Left;
@@ -98,7 +104,10 @@ namespace DM65DeskTop
         /// </summary>
         public void ShowDefaultpanel()
         {
-            But_dcv_Click(null, null);
+            // DCV whatever Shift says, and a Shift the user has toggled stays on.
+            bool shift = IsShift;
+            PressMeasurePanelClick("DCV");
+            IsShift = shift;
         }
         /// <summary>
         /// 开启后台线程进行读取数据操作
@@ -297,8 +306,8 @@ namespace DM65DeskTop
             if (IsShift)
             {
                 // With Shift, Temp opens the table and chart windows instead of switching
-                // function. Each press creates new windows and replaces the references in
-                // CommonCore.
+                // function. Each press closes the earlier windows, creates new ones and replaces
+                // the references in CommonCore.
                 ShowOtherWindow();
                 IsShift = false;
                 return;

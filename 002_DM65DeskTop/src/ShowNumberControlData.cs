@@ -38,7 +38,7 @@ namespace DM65DeskTop
             // The unit is cut out of the text before parsing, so "1.500V" with unit "V" is parsed
             // from "1.500".
             var value = ToolServer.IsNullorEmpty(unit) ? defaultValue : defaultValue.Replace(unit, "");
-            this.currentValue =ToolServer.ToFloat(value);
+            double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out this.currentValue);
 
             var valueDivide = value.Split(new char[] { '.' });
             // DotCount_f counts the characters before the point, including any minus sign, and
@@ -84,6 +84,12 @@ namespace DM65DeskTop
                 return;
             currentValue = value;
 
+            // An increment can shorten a negative integer part (-10 + 10 = 0), so the cursor is
+            // pulled back to the new leftmost digit, which for a negative value follows the '-'.
+            bool isNegative = ToStringValue().StartsWith("-");
+            int leftmostIndex = DotCount_f - (isNegative ? 2 : 1);
+            if (CurrentCursorIndex > leftmostIndex)
+                CurrentCursorIndex = leftmostIndex;
             UpdataToControl();
         }
 

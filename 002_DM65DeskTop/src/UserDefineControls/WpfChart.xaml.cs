@@ -25,8 +25,8 @@ namespace DM65DeskTop.UserDefineControls
             DependencyProperty.Register("BorderThickness", typeof(Thickness), typeof(WpfChart), new PropertyMetadata(new Thickness(1, 0, 1, 1)));
 
         /// <summary>
-        /// This default model, and the AxisX one below, is shared by every chart that does not set
-        /// its own, so Clear on one empties it for all of them.
+        /// The default model here, and the AxisX one below, is one object for every chart, so the
+        /// constructor gives each chart models of its own.
         /// </summary>
         public static readonly DependencyProperty AxisYProperty =
             DependencyProperty.Register("AxisY", typeof(AxisYModel), typeof(WpfChart), new PropertyMetadata(new AxisYModel()));
@@ -93,6 +93,8 @@ namespace DM65DeskTop.UserDefineControls
         public WpfChart()
         {
             InitializeComponent();
+            AxisY = new AxisYModel();
+            AxisX = new AxisXModel();
         }
 
         private void BarChartControl_OnLoaded(object sender, RoutedEventArgs e)
@@ -149,7 +151,7 @@ namespace DM65DeskTop.UserDefineControls
             mainWidth = (int)MainCanvas.ActualWidth;
             mainHeight = (int)MainCanvas.ActualHeight;
             // A zero size skips the bitmap, and DrawLine needs one. Each resize makes a blank
-            // bitmap, so the line must be redrawn.
+            // bitmap, so the line is drawn again at the new size.
             if (mainWidth > 0 && mainHeight > 0)
             {
                 displayImage.Width = mainWidth;
@@ -159,6 +161,10 @@ namespace DM65DeskTop.UserDefineControls
                 // wrapper below can draw into it directly.
                 wBitmap = new WriteableBitmap(mainWidth, mainHeight, 72, 72, PixelFormats.Bgr24, null);
                 displayImage.Source = wBitmap;
+                if (chartType == ChartType.LineChart)
+                {
+                    DrawLine();
+                }
             }
         }
 
