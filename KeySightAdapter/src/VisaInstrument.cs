@@ -76,7 +76,7 @@ namespace KeySightAdapter
         public BaseReturnData ReadBytes()
         {
             BaseReturnData baseReturnData = new BaseReturnData();
-            List<byte[]> mR = new List<byte[]>();
+            List<byte[]> chunkList = new List<byte[]>();
 
             int status = -1;
             bool isReadSuccessed = false;
@@ -86,23 +86,23 @@ namespace KeySightAdapter
                 int BytesReaded = 0;
                 byte[] BufferByte = new byte[SizeByte];
 
-                // Reads in 1024-byte chunks. Status 1073676294 continues the loop; 0 or 1073676293
-                // ends it as success; any other status fails. For example, a 2500-byte reply
-                // arrives as 1024 + 1024 + 452 bytes and is joined below.
+                // Reads in 1024-byte chunks. VI_SUCCESS_MAX_CNT continues the loop; VI_SUCCESS or
+                // VI_SUCCESS_TERM_CHAR ends it as success; any other status fails. For example, a
+                // 2500-byte reply arrives as 1024 + 1024 + 452 bytes and is joined below.
                 status=visa32.viRead(this.m_nSession, BufferByte, SizeByte, out BytesReaded);
                 if(BytesReaded > 0)
                 {
                     byte[] FinalByte = new byte[BytesReaded];
                     Array.Copy(BufferByte, 0, FinalByte, 0, BytesReaded);
-                    mR.Add(FinalByte);
+                    chunkList.Add(FinalByte);
 
                 }
-                if (status == 0 || status == 1073676293)
+                if (status == visa32.VI_SUCCESS || status == visa32.VI_SUCCESS_TERM_CHAR)
                 {
                     isReadSuccessed=true;
                     break;
                 }
-            } while (status == 1073676294);
+            } while (status == visa32.VI_SUCCESS_MAX_CNT);
 
             if (!isReadSuccessed)
             {
@@ -114,18 +114,18 @@ namespace KeySightAdapter
             }
 
             // A successful read with no bytes leaves ByteArray at length zero.
-            if (mR.Count > 0)
+            if (chunkList.Count > 0)
             {
-                int mL = mR.Select(o => o.Length).ToList().Sum();
-                baseReturnData.ByteArray = new byte[mL];
+                int totalLength = chunkList.Sum(o => o.Length);
+                baseReturnData.ByteArray = new byte[totalLength];
 
-                int CurrentL = 0;
+                int offset = 0;
 
-                for (int R = 0; R < mR.Count; R++)
+                for (int i = 0; i < chunkList.Count; i++)
                 {
-                    byte[] MatchT = mR[R];
-                    MatchT.CopyTo(baseReturnData.ByteArray, CurrentL);
-                    CurrentL += MatchT.Length;
+                    byte[] chunk = chunkList[i];
+                    chunk.CopyTo(baseReturnData.ByteArray, offset);
+                    offset += chunk.Length;
                 }
             }
 
@@ -185,16 +185,16 @@ namespace KeySightAdapter
 
                 foreach (string item in listData)
                 {
-                    int resourceManager;
-                    int rescource;
+                    int findList;
+                    int foundCount;
 
                     System.Text.StringBuilder resourceName = new System.Text.StringBuilder(visa32.VI_FIND_BUFLEN);
 
                     //根据规则查询设备名调用一次后返回数量和第一个符合条件的设备
-                    visa32.viFindRsrc(this.m_nResourceManager, item, out resourceManager, out rescource, resourceName);
+                    visa32.viFindRsrc(this.m_nResourceManager, item, out findList, out foundCount, resourceName);
 
                     //找到的结果大于0
-                    if (rescource > 0)
+                    if (foundCount > 0)
                     {
                         //结果第一个名字长度大于0
                         if (resourceName.Length > 0)
@@ -204,14 +204,14 @@ namespace KeySightAdapter
                         }
 
                         //循环依次获取后面所有符合条件的设备，是否完了
-                        for (int i = 1; i < rescource; i++)
+                        for (int i = 1; i < foundCount; i++)
                         {
                             // Names after the first are read into a builder of the same capacity.
                             StringBuilder stringBuilder = new StringBuilder(visa32.VI_FIND_BUFLEN);
-                            visa32.viFindNext(resourceManager, stringBuilder);
+                            visa32.viFindNext(findList, stringBuilder);
                             stringHashSet.Add(stringBuilder.ToString());
                         }
-                        visa32.viClose(resourceManager);
+                        visa32.viClose(findList);
                     }
                 }
 
