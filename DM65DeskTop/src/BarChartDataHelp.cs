@@ -11,7 +11,7 @@ namespace DM65DeskTop
     public class BarChartDataHelp
     {
         /// <summary>
-        /// Holds 400 fine bins covering rangeMin to rangeMax, grouped into BugBarCount display
+        /// Holds 400 fine bins covering rangeMin to rangeMax, grouped into BigBarCount display
         /// bars. The range only ever grows, by doubling its span.
         /// </summary>
         UnitLevel unitLevel;
@@ -21,7 +21,7 @@ namespace DM65DeskTop
         public float rangeMin { get; private set; }
 
         /// <summary>
-        /// 400 divides evenly by every BugBarCount value (10, 20, 40, 80, 100, 200, 400), so
+        /// 400 divides evenly by every BigBarCount value (10, 20, 40, 80, 100, 200, 400), so
         /// CombineBar's groups cover all fine bins exactly.
         /// </summary>
         int barCount = 400;
@@ -42,9 +42,9 @@ namespace DM65DeskTop
         /// </summary>
         public void AddData(float value)
         {
-            // The count is raised before BugBarCount is read, so the threshold sees the new total.
+            // The count is raised before BigBarCount is read, so the threshold sees the new total.
             dataCount++;
-            var newBigBarCount = BugBarCount;
+            var newBigBarCount = BigBarCount;
             if (dataCount == 1)
             {
                 OnFirstValue(value);
@@ -167,7 +167,7 @@ namespace DM65DeskTop
         void CombineBar()
         {
             BarChartDataList.Clear();
-            var newBigBarCount = BugBarCount;
+            var newBigBarCount = BigBarCount;
             // Example: with 60 readings there are 20 bars of 20 fine bins each.
             var childCount = barCount / newBigBarCount;
             var index = 0;
@@ -222,7 +222,7 @@ namespace DM65DeskTop
         /// <summary>
         /// 根据数据量决定显示的柱数
         /// </summary>
-        int BugBarCount
+        int BigBarCount
         {
             get
             {

@@ -63,9 +63,9 @@ namespace DM65DeskTop
             }
             lock (mLock)
             {
-                var task = adapter.SendCmd(cmd, false);
+                var sendResult = adapter.SendCmd(cmd, false);
 
-                return !task.HasError;
+                return !sendResult.HasError;
             }
         }
 
@@ -127,14 +127,14 @@ namespace DM65DeskTop
             }
             // This instance only lists the ports and is closed right away.
             KeysightServer tempadapter = new KeysightServer();
-            var findDeviceTask = tempadapter.FindDevice();
+            var findResult = tempadapter.FindDevice();
             tempadapter.Close();
-            if (findDeviceTask.HasError)
+            if (findResult.HasError)
             {
                 return;
             }
             //找到了所有的可用端口
-            List<string> portNameList = findDeviceTask.StringList;
+            List<string> portNameList = findResult.StringList;
             //筛选串口
             if (!portNameList.Any())
             {
@@ -146,23 +146,23 @@ namespace DM65DeskTop
                 // The short timeout during probing makes ports that don't answer fail quickly. It
                 // is raised to 5 s once a meter is chosen.
                 tempadapter.SetTimeoutTime(2000);
-                var task = tempadapter.OpenDevice(portName);
-                if (task.HasError)
+                var openResult = tempadapter.OpenDevice(portName);
+                if (openResult.HasError)
                 {
                     tempadapter.Close();
                     continue;
                 }
                 //测试
-                var testTask = tempadapter.SendAndRead("*IDN?", true);
-                if (testTask.HasError)
+                var idnResult = tempadapter.SendAndRead("*IDN?", true);
+                if (idnResult.HasError)
                 {
                     tempadapter.Close();
                     continue;
                 }
                 // The first matching port wins, and the scan stops there.
-                if (IsDM65Device(portName, testTask.StringValue))
+                if (IsDM65Device(portName, idnResult.StringValue))
                 {
-                    tempadapter.DeviceName = testTask.StringValue;
+                    tempadapter.DeviceName = idnResult.StringValue;
                     tempadapter.SetTimeoutTime(5000);
                     adapter = tempadapter;
                     return;

@@ -290,7 +290,7 @@ namespace DM65DeskTop
             // DataStr is split on commas. In area 2, the second part is split again on '|' into
             // the choices. For example, "Coupling,AC|DC|GND" with LayOut "L2030" shows "Coupling"
             // above three choices, with AC selected.
-            String[] commandstr = DataStr.Split(new char[] { ',' });
+            String[] dataParts = DataStr.Split(new char[] { ',' });
 
 
             char layarea = layoutstr[1];
@@ -302,29 +302,26 @@ namespace DM65DeskTop
             {
                 Style style = System.Windows.Application.Current.FindResource("MenuStyle_L10") as Style;
                 this.menuBindData.BindStyle = style;
-                this.menuBindData.Line1 = commandstr[0];
+                this.menuBindData.Line1 = dataParts[0];
                 this.menuBindData.Line1_Color = this.NormalColor;
 
             }
             else if (layarea == '2')
             {
-                String[] entrystr = commandstr[0].Split(new char[] { ' ' });
-
-                
                 // With only one comma part, both choices stay null. Click style '2' needs two
                 // choices after the comma, style '3' needs three, and style '1' needs two comma
                 // parts.
-                String[] str2 = new string[2];
-                if (commandstr.Count() > 1)
+                String[] choices = new string[2];
+                if (dataParts.Count() > 1)
                 {
-                    str2 = commandstr[1].Split(new char[] { '|' });
+                    choices = dataParts[1].Split(new char[] { '|' });
                 }
                 if (mouseType == '0')
                 {
                     Style style = System.Windows.Application.Current.FindResource("MenuStyle_L21") as Style;
                     this.menuBindData.BindStyle = style;
 
-                    this.menuBindData.Line2_1 = commandstr[0];
+                    this.menuBindData.Line2_1 = dataParts[0];
                     this.menuBindData.Line2_1_Color = this.NormalColor;
                     if(lineCount!='0')
                     {
@@ -345,9 +342,9 @@ namespace DM65DeskTop
                         }
                         menuBindData.Dic_image = this.image;
                     }
-                    if (commandstr.Count() > 1)
+                    if (dataParts.Count() > 1)
                     {
-                        menuBindData.Line2_2 = commandstr[1];
+                        menuBindData.Line2_2 = dataParts[1];
                         this.menuBindData.Line2_2_Color = this.NormalColor;
                     }
 
@@ -380,20 +377,20 @@ namespace DM65DeskTop
                     // starts on the lower line.
                     if (LayOut[4]=='2')
                     {
-                        this.menuBindData.Line2_1 = commandstr[0];
+                        this.menuBindData.Line2_1 = dataParts[0];
                         this.menuBindData.Line2_1_Color = this.SelectColor;
-                        this.menuBindData.Line2_2 = commandstr[1];
+                        this.menuBindData.Line2_2 = dataParts[1];
                         this.menuBindData.Line2_2_Color = this.NormalColor;
-                        this.ActiveValue = commandstr[0];
+                        this.ActiveValue = dataParts[0];
                         this.isUp = true;
                     }
                     else
                     {
-                        this.menuBindData.Line2_1 = commandstr[0];
+                        this.menuBindData.Line2_1 = dataParts[0];
                         this.menuBindData.Line2_1_Color = this.NormalColor;
-                        this.menuBindData.Line2_2 = commandstr[1];
+                        this.menuBindData.Line2_2 = dataParts[1];
                         this.menuBindData.Line2_2_Color = this.SelectColor;
-                        this.ActiveValue = commandstr[1];
+                        this.ActiveValue = dataParts[1];
                         this.isUp = false;
                     }
                 }
@@ -403,14 +400,14 @@ namespace DM65DeskTop
                     this.menuBindData.BindStyle = style;
 
                     
-                    this.menuBindData.Line2_1 = commandstr[0];
+                    this.menuBindData.Line2_1 = dataParts[0];
                     this.menuBindData.Line2_1_Color = this.NormalColor;
 
-                    this.menuBindData.Line2_2_1 = str2[0];
+                    this.menuBindData.Line2_2_1 = choices[0];
                     this.menuBindData.Line2_2_1_Color = this.SelectColor;
-                    this.menuBindData.Line2_2_2 = str2[1];
+                    this.menuBindData.Line2_2_2 = choices[1];
                     this.menuBindData.Line2_2_2_Color = this.NoSelectColor;
-                    this.ActiveValue = str2[0];
+                    this.ActiveValue = choices[0];
                     this.isleft = true;
                 }
                 else if (mouseType == '3')
@@ -418,16 +415,16 @@ namespace DM65DeskTop
                     Style style = System.Windows.Application.Current.FindResource("MenuStyle_L23") as Style;
                     this.menuBindData.BindStyle = style;
 
-                    this.menuBindData.Line2_1 = commandstr[0];
+                    this.menuBindData.Line2_1 = dataParts[0];
                     this.menuBindData.Line2_1_Color = this.NormalColor;
 
-                    this.menuBindData.Line2_3_1 = str2[0];
+                    this.menuBindData.Line2_3_1 = choices[0];
                     this.menuBindData.Line2_3_1_Color = this.SelectColor;
-                    this.menuBindData.Line2_3_2 = str2[1];
+                    this.menuBindData.Line2_3_2 = choices[1];
                     this.menuBindData.Line2_3_2_Color = this.NoSelectColor;
-                    this.menuBindData.Line2_3_3 = str2[2];
+                    this.menuBindData.Line2_3_3 = choices[2];
                     this.menuBindData.Line2_3_3_Color = this.NoSelectColor;
-                    this.ActiveValue = str2[0];
+                    this.ActiveValue = choices[0];
                     this.LMR = -1;
                 }
             }
