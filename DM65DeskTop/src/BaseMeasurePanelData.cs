@@ -65,8 +65,7 @@ namespace DM65DeskTop
             // mathCmdDic to contain every ItemName except Cont and Diode. Otherwise the dictionary
             // lookup throws.
             var mathMenu = MainWindow.menuDataItemDic["Math"];
-            MenuListData mathMenuData = null;
-            mathMenuData = new MenuListData(mathMenu.xmlNode, null);
+            MenuListData mathMenuData = new MenuListData(mathMenu.xmlNode, null);
             var listData = new MenuListData(null, null);
             // Each item's list holds the first Math button, relabelled for this item. DCV and ACV
             // also get the second button.
@@ -76,8 +75,7 @@ namespace DM65DeskTop
             //注：DCV和AC有倒数的功能，这里多加了一个菜单。
             if (ItemName == "DCV" || ItemName == "ACV")
                 listData.menuButtonDataList.Add(mathMenuData.menuButtonDataList[1]);
-            mathMenuData = listData;        
-            mathMenuListData = mathMenuData;
+            mathMenuListData = listData;
         }
         #endregion
 
@@ -194,7 +192,7 @@ namespace DM65DeskTop
             string MeasureStr = ToolServer.ToCustomValuWithoutUnite(value, showPanelData.UnitStr, "000.000 00");
             // Readings above 9E+08 in magnitude show the overload text, clear the unit and are not
             // broadcast. The unit comes back only with the next reading in range.
-            if (Math.Abs(value) > (float)9E+08)
+            if (Math.Abs(value) > 9E+08)
             {
                 MeasureStr = GetOverLoadString();
 
@@ -208,8 +206,8 @@ namespace DM65DeskTop
             float convertVal;
             UnitLevel unitLevel;
             ToolServer.ToHumanizedValue(value, out convertVal, out unitLevel);
-            // The prefix is the UnitLevel name, and it is left out when the level is 0.
-            string unitPrefix = ((int)unitLevel == 0 ? "" : unitLevel.ToString());
+            // The prefix is the UnitLevel name, and it is left out at std.
+            string unitPrefix = (unitLevel == UnitLevel.std ? "" : unitLevel.ToString());
             showPanelData.MeasureStr = convertVal.ToString("0.000000");
             showPanelData.UnitStr = string.Format("{0}{1}", unitPrefix, BasicUnit);
             // The broadcast carries the raw, unscaled value with StandUnit, not the prefixed

@@ -330,7 +330,7 @@ namespace DM65DeskTop
                 maxValue += 1;
                 minValue -= 1;
             }
-            float maxRateY = (float)(((maxValue) - minValue) / 10);
+            float maxRateY = (maxValue - minValue) / 10;
             float absRangeY = maxValue - minValue;
             for (int i = 0; i < yLabelList.Count; i++)
             {

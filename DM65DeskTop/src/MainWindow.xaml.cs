@@ -68,15 +68,14 @@ namespace DM65DeskTop
                 if (oldWindow != null && oldWindow.IsVisible)
                     oldWindow.Close();
             }
-            var mainWindow = this;
-            var top = mainWindow.Top;
-            var left = mainWindow.Left;
+            var top = this.Top;
+            var left = this.Left;
             // The table sits right of this window and the chart below it. Left 100 with Width 900
             // puts the table at Left 1000. Owner makes them close with this window.
             var gridTabelPanel = new GridTabelPanel()
             {
                 Owner = this,
-                Left = left + mainWindow.Width,
+                Left = left + this.Width,
                 Top = top
             };
             CommonCore.gridTabelPanel = gridTabelPanel;
@@ -84,15 +83,15 @@ namespace DM65DeskTop
             {
                 Owner = this,
                 Left = left,
-                Top = top + mainWindow.Height
+                Top = top + this.Height
             };
             CommonCore.chartPanel = chartWindow;
             // The trend window goes right of the chart and under the table, clear of all three.
             ChartPanel trendPanel = new ChartPanel()
             {
                 Owner = this,
-                Left = left + mainWindow.Width,
-                Top = top + mainWindow.Height
+                Left = left + this.Width,
+                Top = top + this.Height
             };
             CommonCore.trendPanel = trendPanel;
             chartWindow.Show();

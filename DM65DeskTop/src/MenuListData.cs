@@ -146,13 +146,11 @@ namespace DM65DeskTop
         void BaseBind(int index,int count,int rangeCount)
         {
             List<MenuButtonData> lists = new List<MenuButtonData>();
-            int j = index;
             // count is an exclusive end index, not a length. Items index through count-1 are
             // bound.
             for (int i = index; i < count; i++)
             {
-                lists.Add(menuButtonDataList[j]);
-                j++;
+                lists.Add(menuButtonDataList[i]);
             }
             MainWindow.showPanel.BindMenuListData(lists);
             ShowRangeStr(RangeStr, rangeCount);
